@@ -1,0 +1,48 @@
+using System.Linq;
+using SdlDotNet.Graphics;
+using Tao.Sdl;
+using Tao.OpenGl;
+using SdlDotNet.Graphics.Primitives;
+
+namespace SPS2
+{
+    /// <summary>
+    /// 場面の状態。
+    /// </summary>
+    public class Scene
+    {
+        public Page page;
+        public int pauselevel;
+
+        public Scene()
+        {
+        }
+        /// <summary>
+        /// pauselevel is the highest draw unit level shown; page must not be null when Draw is
+        /// called.
+        /// </summary>
+        public Scene(Page page, int pauselevel)
+        {
+            this.page = page;
+            this.pauselevel = pauselevel;
+        }
+        public Scene(Scene from)
+            : this(from.page, from.pauselevel)
+        {
+        }
+
+        /// <summary>
+        /// その場面を描画する。
+        /// </summary>
+        /// <param name="d"></param>
+        public void Draw(Display d)
+        {
+            page.Draw(d, pauselevel);
+        }
+
+        public void Draw(Display d, Page.DrawCallBack c)
+        {
+            page.Draw(d, pauselevel, c);
+        }
+    }
+}

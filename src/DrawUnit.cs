@@ -33,7 +33,7 @@ namespace SPS2
 		DRAWUNIT_TYPE type;
 
 		// 垂直アライメント
-		public VERTICAL_ALIGN valign;
+		public SPS2.VERTICAL_ALIGN valign;
 
 		// 1文字の情報
 		char ch;

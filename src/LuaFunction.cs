@@ -52,7 +52,7 @@ namespace SPS2
 					SPS2.GetRenderContext(L).PutText(
 								GetString(L,1,""),
 								GetString(L,2,"0"),
-								(VERTICAL_ALIGN)Enum.Parse(typeof(VERTICAL_ALIGN),
+								(SPS2.VERTICAL_ALIGN)Enum.Parse(typeof(SPS2.VERTICAL_ALIGN),
 								GetString(L,3,"BOTTOM"),true) );
 					return 0;
 				});
@@ -144,7 +144,7 @@ namespace SPS2
 				{
 					LuaAssert(L,Lua.lua_gettop(L)<=1);
 					SPS2.GetRenderContext(L).BeginLine(
-								(HORIZONTAL_ALIGN)Enum.Parse(typeof(HORIZONTAL_ALIGN),
+								(SPS2.HORIZONTAL_ALIGN)Enum.Parse(typeof(SPS2.HORIZONTAL_ALIGN),
 										GetString(L,1,"LEFT"),true) );
 					return 0;
 				});
@@ -185,7 +185,7 @@ namespace SPS2
 					LuaAssert(L,Lua.lua_gettop(L)<=4);
 					SPS2.GetRenderContext(L).PutIcon(
 								GetString(L,1,""),
-								(VERTICAL_ALIGN)Enum.Parse(typeof(VERTICAL_ALIGN),
+								(SPS2.VERTICAL_ALIGN)Enum.Parse(typeof(SPS2.VERTICAL_ALIGN),
 											GetString(L,2,"BOTTOM"),true),
 								GetDouble(L,3,0),
 								GetDouble(L,4,0) );
@@ -200,7 +200,7 @@ namespace SPS2
 					LuaAssert(L,Lua.lua_gettop(L)<=4);
 					SPS2.GetRenderContext(L).PutImage(
 								GetString(L,1,""),
-								(VERTICAL_ALIGN)Enum.Parse(typeof(VERTICAL_ALIGN),
+								(SPS2.VERTICAL_ALIGN)Enum.Parse(typeof(SPS2.VERTICAL_ALIGN),
 											GetString(L,2,"BOTTOM"),true),
 								GetDouble(L,3,0),
 								GetDouble(L,4,0) );

@@ -126,10 +126,12 @@ namespace SPS2
 			}
 		}
 
+		// 最後の sps_endpage() の後の行は次に読むファイルの最初のページに持ち越す
+		private List<string> source = new List<string>();
+
 		// ファイル分割ソース読み込み
 		public void ReadFile(RenderContext context, string filepath)
 		{
-			List<string> source = new List<string>();
 			ReadLines(context, ref source, System.IO.File.ReadAllLines(filepath) );
 		}
 

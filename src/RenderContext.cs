@@ -21,7 +21,7 @@ namespace SPS2
         private bool		    in_pagerender;
         private Point		    cursor;
         private Page.Setting    setting;
-        private Dictionary<string, Sprite>  icons;
+        private Dictionary<string, Surface> icons;
         private string    path;
 
         private SPS2 m_Sps;
@@ -53,7 +53,7 @@ namespace SPS2
             this.line	        = null;
             this.in_pagerender  = false;
             this.in_linerender  = false;
-            this.icons	        = new Dictionary<string, Sprite>();
+            this.icons	        = new Dictionary<string, Surface>();
             this.setting        = new Page.Setting();
             this.cursor.X	    = 0;
             this.cursor.Y	    = 0;
@@ -161,6 +161,10 @@ namespace SPS2
             SdlDotNet.Graphics.Font f = new SdlDotNet.Graphics.Font(path, pt, idx);
             m_Sps.Fonts[id] = f;
         }
+        public void DefIcon(string id, string path)
+        {
+            icons[id]   = new Surface(path);
+        }
         public void ForeColor(string color)
         {
             Color c = Color_Parse(color);
@@ -251,6 +255,7 @@ namespace SPS2
             cursor.X    = page_current.setting.hmargin;
             cursor.Y   += max_h;
             lineno ++;
+            in_linerender   = false;
         }
         public void HMargin(double margin)
         {

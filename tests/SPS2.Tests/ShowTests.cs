@@ -1,0 +1,62 @@
+using System.Linq;
+using Tao.Sdl;
+using Xunit;
+
+namespace SPS2.Tests
+{
+    [Collection("SDL")]
+    public class ShowTests
+    {
+        const string PAGE = "sps_beginpage()\nsps_puttext(\"x\")\nsps_endpage()\n";
+
+        [Fact]
+        public void PresentationLoadsIntoPagesUnitsAndPauseLevels()
+        {
+            Display d = Harness.Start(
+                "sps_beginpage(\"one\")\nsps_movecursor(0, 10)\n"
+                + "sps_beginline(\"CENTER\")\nsps_puttext(\"ab\")\nsps_endline()\n"
+                + "sps_pause()\nsps_puttext(\"c\")\nsps_endpage()\n" + PAGE);
+            Assert.Equal(2, d.presentation.Pages.Count);
+            Assert.True(d.SPS.Fonts.ContainsKey("0") && d.SPS.Fonts.ContainsKey("4"));
+
+            Page p = d.presentation.Pages[0];
+            DrawUnit a = p.drawunits[0], b = p.drawunits[1], c = p.drawunits[2];
+            Assert.Equal("one", p.title);
+            Assert.Equal(3, p.drawunits.Count);
+            Assert.Equal((800 - a.Sprite.Width - b.Sprite.Width) / 2, a.X);
+            Assert.Equal(a.X + a.Sprite.Width, b.X);
+            Assert.Equal(60, a.Y);
+            Assert.Equal(0, c.X);
+            Assert.Equal(60 + a.Sprite.Height, c.Y);
+            Assert.Equal(new[] { 0, 0, 1 }, p.drawunits.Select(u => u.pauselevel));
+            Assert.Equal(1, p.pauselevel_max);
+        }
+
+        [Fact]
+        public void KeysStepPausesAndPagesBothWaysAndWrap()
+        {
+            Display d = Harness.Start(
+                "sps_beginpage()\nsps_puttext(\"a\")\nsps_pause()\nsps_puttext(\"b\")\nsps_endpage()\n"
+                + PAGE + PAGE);
+            Harness.Key(d, Sdl.SDLK_SPACE);
+            Assert.Equal(0, d.pageno);
+            Assert.Equal(1, d.Scene.pauselevel);
+
+            Harness.Key(d, Sdl.SDLK_RIGHT);
+            Assert.Equal(1, d.pageno);
+            Assert.IsType<Scene_Transition>(d.Zorder_[0]);
+            Harness.Key(d, Sdl.SDLK_a);
+            Assert.DoesNotContain(d.Zorder_, s => s is Scene_Transition);
+
+            Harness.Key(d, Sdl.SDLK_BACKSPACE);
+            Assert.Equal(0, d.pageno);
+            Harness.Key(d, Sdl.SDLK_LEFT);
+            Assert.Equal(2, d.pageno);
+
+            Harness.Key(d, Sdl.SDLK_SPACE);
+            Harness.Key(d, Sdl.SDLK_a);
+            Assert.Equal(0, d.pageno);
+            Assert.Equal(0, d.Scene.pauselevel);
+        }
+    }
+}

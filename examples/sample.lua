@@ -1,9 +1,14 @@
 -- A short SPS2 presentation: each page ends with a line holding only sps_endpage().
+-- File names are read from the folder SPS2 runs in, where the build copies examples/.
 sps_title("Sample")
 
 sps_beginpage("Title")
 sps_backcolor("navy")
-sps_movecursor(0, 35)
+sps_bg("examples/tile.png", "TILE")
+sps_movecursor(0, 20)
+sps_beginline("CENTER")
+sps_putimage("examples/icon.png", "CENTER", 15)
+sps_endline()
 sps_beginline("CENTER")
 sps_puttext("SPS2", "1")
 sps_endline()

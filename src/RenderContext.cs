@@ -400,16 +400,50 @@ namespace SPS2
         {
             int w_pix = Display.RatioToPixel(w);
             int h_pix = Display.RatioToPixel(h);
+            PutSurface(icons[id], valign, w_pix, h_pix);
         }
 
         internal void PutImage(string path, SPS2.VERTICAL_ALIGN valign, double w, double h)
         {
             int w_pix = Display.RatioToPixel(w);
             int h_pix = Display.RatioToPixel(h);
+            PutSurface(new Surface(path), valign, w_pix, h_pix);
+        }
+
+        /// <summary>
+        /// Places an image as one draw unit, scaled to w_pix x h_pix. With both 0 it keeps its own
+        /// size; with one 0 that side follows the other side's scale.
+        /// </summary>
+        private void PutSurface(Surface s, SPS2.VERTICAL_ALIGN valign, int w_pix, int h_pix)
+        {
+            if(w_pix != 0 || h_pix != 0)
+            {
+                double zx   = (double)w_pix / s.Width;
+                double zy   = (double)h_pix / s.Height;
+                if(w_pix == 0)  zx = zy;
+                if(h_pix == 0)  zy = zx;
+                s   = s.CreateScaledSurface(zx, zy);
+            }
+            DrawUnit u  = new DrawUnit(this, DrawUnit.DRAWUNIT_TYPE.PRIMITIVE, s);
+            u.valign    = valign;
+            Add_DrawUnit(u);
         }
 
         internal void SetBg(string p, Bg.BGSTYLE bgstyle, double alpha)
         {
+            // A new Bg each time, since a page's setting shares bg with the defaults it copied.
+            Bg bg       = new Bg();
+            bg.sprite   = new Sprite(new Surface(p));
+            bg.style    = bgstyle;
+            bg.alpha    = alpha;
+            if(in_pagerender)
+            {
+                page_current.setting.bg = bg;
+            }
+            else
+            {
+                setting.bg  = bg;
+            }
         }
     }
 }

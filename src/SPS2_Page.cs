@@ -97,6 +97,35 @@ namespace SPS2
             Gl.glEnd();
             Gl.glPopMatrix();
             Gl.glEnable(Gl.GL_TEXTURE_2D);
+
+            // This page's own background image, over the colour.
+            Sprite s = setting.bg.sprite;
+            if (s == null) return;
+            Gl.glColor4f(1f, 1f, 1f, alpha * (float)setting.bg.alpha / 100f);
+            Gl.glPushMatrix();
+            switch (setting.bg.style)
+            {
+                case Bg.BGSTYLE.TILE:
+                    for (int y = 0; y < d.Height; y += s.Height)
+                    {
+                        for (int x = 0; x < d.Width; x += s.Width)
+                        {
+                            Gl.glPushMatrix();
+                            Gl.glTranslatef(x - d.Width / 2f + s.Width / 2f, y - d.Height / 2f + s.Height / 2f, 0);
+                            s.Draw();
+                            Gl.glPopMatrix();
+                        }
+                    }
+                    break;
+                case Bg.BGSTYLE.ZOOM:
+                    Gl.glScalef((float)d.Width / s.Width, (float)d.Height / s.Height, 1);
+                    s.Draw();
+                    break;
+                case Bg.BGSTYLE.CENTER:
+                    s.Draw();
+                    break;
+            }
+            Gl.glPopMatrix();
         }
 
         /// <summary>
@@ -105,6 +134,11 @@ namespace SPS2
         /// </summary>
         public void Draw(Display d, int pauselevel)
         {
+            // The background goes under the units, as transparent as the current colour.
+            float[] color = new float[4];
+            Gl.glGetFloatv(Gl.GL_CURRENT_COLOR, color);
+            DrawBG(d, color[3]);
+            Gl.glColor4fv(color);
             foreach (DrawUnit u in this.drawunits)
             {
                 if (u.pauselevel > pauselevel) continue;

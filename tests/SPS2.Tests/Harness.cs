@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Tao.OpenGl;
 using Tao.Sdl;
 using Xunit;
 
@@ -21,12 +22,48 @@ namespace SPS2.Tests
             d.Width = 800;
             d.Height = 600;
             d.setting.showfps = showfps;
-            SPS2 sps = new SPS2(d);
+            SPS2 sps = new Viewer(d);
             d.SPS = sps;
             sps.Load("test.lua");
             sps.Reshape();
             sps.InitGL();
             return d;
+        }
+
+        /// <summary>
+        /// A 24-bit BMP of one colour (0xBBGGRR) in the working folder, for IMG_Load to read.
+        /// </summary>
+        public static string Image(string name, int w, int h, int bgr)
+        {
+            IntPtr s = Sdl.SDL_CreateRGBSurface(0, w, h, 24, 0xFF, 0xFF00, 0xFF0000, 0);
+            Sdl.SDL_Rect r = new Sdl.SDL_Rect(0, 0, (short)w, (short)h);
+            Sdl.SDL_FillRect(s, ref r, bgr);
+            Sdl.SDL_SaveBMP(s, name);
+            Sdl.SDL_FreeSurface(s);
+            return name;
+        }
+
+        /// <summary>
+        /// Draws one frame as the main loop does and reads the pixel at x, y (from the top left).
+        /// </summary>
+        public static byte[] Pixel(Display d, int x, int y)
+        {
+            ((Viewer)d.SPS).Frame();
+            byte[] rgb = new byte[3];
+            Gl.glReadPixels(x, d.Height - 1 - y, 1, 1, Gl.GL_RGB, Gl.GL_UNSIGNED_BYTE, rgb);
+            return rgb;
+        }
+
+        class Viewer : SPS2
+        {
+            public Viewer(Display d) : base(d)
+            {
+            }
+
+            public void Frame()
+            {
+                DrawGLScene();
+            }
         }
 
         /// <summary>

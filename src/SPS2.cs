@@ -82,9 +82,11 @@ namespace SPS2
             p.ParseAll(c);
 
             display.presentation = p;
+            Video.WindowCaption = Title + p.title;
             display.Scene = new Scene();
             display.pageno = 0;
-            display.AddScene(new Scene_Fps(display));
+            if(display.setting.showfps)
+                display.AddScene(new Scene_Fps(display));
 
             Scene_MouseAction sc = new Scene_MouseAction(display);
             display.AddScene(sc);

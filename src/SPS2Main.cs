@@ -29,6 +29,7 @@ namespace SPS2
         [STAThread]
         public static void Main()
         {
+            log4net.Config.BasicConfigurator.Configure();
             String[] args = Environment.GetCommandLineArgs();
             if(args.Length > 1){
                 Display d = new Display();

@@ -80,10 +80,14 @@ namespace SPS2
 					Display.pageno ++;
 				}
 				param.Scene_after = Display.Scene;
+				// A page with no known driver (or whose script failed before naming one) shows at
+				// once.
+				Flip flip = Flip.CreateInstance(Display.Scene.page.setting.flip_driver, Display, param);
+				if(flip == null) return;
 				// Hidden while the transition or page picker runs; made visible again when that
 				// child scene is disposed.
 				Visible = false;
-				Scene_Transition stx = new Scene_Transition(Display, Flip.CreateInstance(Display.Scene.page.setting.flip_driver, Display, param));
+				Scene_Transition stx = new Scene_Transition(Display, flip);
 				stx.DisposedEvent	+= new SceneEvent(Flip_Disposed);
 
 				Display.AddScene(stx);

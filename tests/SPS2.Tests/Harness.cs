@@ -14,7 +14,7 @@ namespace SPS2.Tests
         /// <summary>
         /// Joins Display, SPS2 and Load as SPS2Main.Main does, in the folder that holds system.lua.
         /// </summary>
-        public static Display Start(string lua, bool showfps = true)
+        public static Display Start(string lua, bool showfps = true, Log.LogListener listener = null)
         {
             Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
             File.WriteAllText("test.lua", lua);
@@ -24,6 +24,7 @@ namespace SPS2.Tests
             d.setting.showfps = showfps;
             SPS2 sps = new Viewer(d);
             d.SPS = sps;
+            if (listener != null) sps.Log.NewMessage += listener;
             sps.Load("test.lua");
             sps.Reshape();
             sps.InitGL();

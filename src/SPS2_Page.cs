@@ -83,7 +83,7 @@ namespace SPS2
         /// The background colour comes from the displayed scene's page, not from this page, and its
         /// alpha is multiplied by the alpha argument.
         /// </summary>
-        void DrawBG(Display d, float alpha)
+        internal void DrawBG(Display d, float alpha)
         {
             Color c = d.Scene.page.setting.backcolor;
             Gl.glColor4f(c.R / 255.0f, c.G / 255.0f, c.B / 255.0f, c.A / 255.0f * alpha);
@@ -134,11 +134,6 @@ namespace SPS2
         /// </summary>
         public void Draw(Display d, int pauselevel)
         {
-            // The background goes under the units, as transparent as the current colour.
-            float[] color = new float[4];
-            Gl.glGetFloatv(Gl.GL_CURRENT_COLOR, color);
-            DrawBG(d, color[3]);
-            Gl.glColor4fv(color);
             foreach (DrawUnit u in this.drawunits)
             {
                 if (u.pauselevel > pauselevel) continue;

@@ -37,6 +37,11 @@ namespace SPS2
         /// <param name="d"></param>
         public void Draw(Display d)
         {
+            // The page's background goes under its units, as transparent as the current colour.
+            float[] color = new float[4];
+            Gl.glGetFloatv(Gl.GL_CURRENT_COLOR, color);
+            page.DrawBG(d, color[3]);
+            Gl.glColor4fv(color);
             page.Draw(d, pauselevel);
         }
 

@@ -238,7 +238,7 @@ namespace SPS2
                 {
                     Render(buf, max_h);
                     buf = new List<DrawUnit>();
-                    w   = 0;
+                    w   = page_current.setting.hmargin;
                     cursor.X    = page_current.setting.hmargin;
                     cursor.Y   += max_h;
                     lineno ++;

@@ -45,13 +45,15 @@ namespace SPS2.Tests
         }
 
         /// <summary>
-        /// Draws one frame as the main loop does and reads the pixel at x, y (from the top left).
+        /// Draws one frame as the main loop does and reads the RGB pixels of the w x h block at
+        /// x, y (from the top left, rows from the bottom up).
         /// </summary>
-        public static byte[] Pixel(Display d, int x, int y)
+        public static byte[] Pixels(Display d, int x, int y, int w = 1, int h = 1)
         {
             ((Viewer)d.SPS).Frame();
-            byte[] rgb = new byte[3];
-            Gl.glReadPixels(x, d.Height - 1 - y, 1, 1, Gl.GL_RGB, Gl.GL_UNSIGNED_BYTE, rgb);
+            byte[] rgb = new byte[3 * w * h];
+            Gl.glPixelStorei(Gl.GL_PACK_ALIGNMENT, 1);
+            Gl.glReadPixels(x, d.Height - y - h, w, h, Gl.GL_RGB, Gl.GL_UNSIGNED_BYTE, rgb);
             return rgb;
         }
 

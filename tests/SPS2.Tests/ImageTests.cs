@@ -51,12 +51,12 @@ namespace SPS2.Tests
             Assert.Same(first, d.presentation.Pages[2].setting.bg);
 
             // Zoomed at alpha 50 over black, then centred and opaque.
-            byte[] half = Harness.Pixel(d, 5, 5);
+            byte[] half = Harness.Pixels(d, 5, 5);
             Assert.InRange(half[0], 125, 131);
             Assert.Equal(0, half[1]);
             d.pageno = 1;
-            Assert.Equal(new byte[] { 255, 0, 0 }, Harness.Pixel(d, 400, 300));
-            Assert.Equal(new byte[] { 0, 0, 0 }, Harness.Pixel(d, 5, 5));
+            Assert.Equal(new byte[] { 255, 0, 0 }, Harness.Pixels(d, 400, 300));
+            Assert.Equal(new byte[] { 0, 0, 0 }, Harness.Pixels(d, 5, 5));
         }
     }
 }

@@ -33,6 +33,17 @@ namespace SPS2.Tests
         }
 
         [Fact]
+        public void WrappedRowsStartAtTheMarginAndStayOnTheScreen()
+        {
+            Display d = Harness.Start("sps_beginpage()\nsps_hmargin(10)\nsps_beginline(\"LEFT\")\nsps_puttext(\""
+                + new string('m', 80) + "\")\nsps_endline()\nsps_endpage()\n");
+            var rows = d.presentation.Pages[0].drawunits.GroupBy(u => u.lineno).ToList();
+            Assert.True(rows.Count > 2);
+            Assert.All(rows, r => Assert.Equal(80, r.First().X));
+            Assert.All(rows, r => Assert.True(r.Last().X + r.Last().Sprite.Width < 800));
+        }
+
+        [Fact]
         public void KeysStepPausesAndPagesBothWaysAndWrap()
         {
             Display d = Harness.Start(

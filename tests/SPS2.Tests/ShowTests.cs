@@ -12,11 +12,12 @@ namespace SPS2.Tests
         [Fact]
         public void PresentationLoadsIntoPagesUnitsAndPauseLevels()
         {
+            System.IO.File.WriteAllText(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "inc.lua"), PAGE);
             Display d = Harness.Start(
                 "sps_beginpage(\"one\")\nsps_movecursor(0, 10)\n"
                 + "sps_beginline(\"CENTER\")\nsps_puttext(\"ab\")\nsps_endline()\n"
-                + "sps_pause()\nsps_puttext(\"c\")\nsps_endpage()\n" + PAGE);
-            Assert.Equal(2, d.presentation.Pages.Count);
+                + "sps_pause()\nsps_puttext(\"c\")\nsps_endpage()\n" + PAGE + "sps_include(\"inc.lua\")\n");
+            Assert.Equal(3, d.presentation.Pages.Count);
             Assert.True(d.SPS.Fonts.ContainsKey("0") && d.SPS.Fonts.ContainsKey("4"));
 
             Page p = d.presentation.Pages[0];

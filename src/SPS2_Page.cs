@@ -81,7 +81,7 @@ namespace SPS2
 
         /// <summary>
         /// The background colour comes from the displayed scene's page, not from this page, and its
-        /// alpha is multiplied by the alpha argument.
+        /// alpha is multiplied by the alpha argument; this page's background image goes over it.
         /// </summary>
         internal void DrawBG(Display d, float alpha)
         {

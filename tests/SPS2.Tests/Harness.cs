@@ -11,6 +11,8 @@ namespace SPS2.Tests
 {
     static class Harness
     {
+        public const string PAGE = "sps_beginpage()\nsps_puttext(\"x\")\nsps_endpage()\n";
+
         /// <summary>
         /// Joins Display, SPS2 and Load as SPS2Main.Main does, in the folder that holds system.lua.
         /// </summary>
@@ -34,14 +36,13 @@ namespace SPS2.Tests
         /// <summary>
         /// A 24-bit BMP of one colour (0xBBGGRR) in the working folder, for IMG_Load to read.
         /// </summary>
-        public static string Image(string name, int w, int h, int bgr)
+        public static void Image(string name, int w, int h, int bgr)
         {
             IntPtr s = Sdl.SDL_CreateRGBSurface(0, w, h, 24, 0xFF, 0xFF00, 0xFF0000, 0);
             Sdl.SDL_Rect r = new Sdl.SDL_Rect(0, 0, (short)w, (short)h);
             Sdl.SDL_FillRect(s, ref r, bgr);
             Sdl.SDL_SaveBMP(s, name);
             Sdl.SDL_FreeSurface(s);
-            return name;
         }
 
         /// <summary>

@@ -9,8 +9,6 @@ namespace SPS2.Tests
     [Collection("SDL")]
     public class LoadTests
     {
-        const string PAGE = "sps_beginpage()\nsps_puttext(\"x\")\nsps_endpage()\n";
-
         // Tao's own binding frees the string SDL keeps.
         [DllImport("libSDL-1.2.so.0")]
         static extern void SDL_WM_GetCaption(out IntPtr title, out IntPtr icon);
@@ -25,24 +23,24 @@ namespace SPS2.Tests
         [Fact]
         public void CaptionCarriesThePresentationTitle()
         {
-            Harness.Start("sps_title(\"Talk\")\n" + PAGE);
+            Harness.Start("sps_title(\"Talk\")\n" + Harness.PAGE);
             Assert.Equal("SPS2 - Talk", Caption());
-            Harness.Start(PAGE);
+            Harness.Start(Harness.PAGE);
             Assert.Equal("SPS2 - Untitled", Caption());
         }
 
         [Fact]
         public void FpsOverlayOnlyWhenShown()
         {
-            Assert.Contains(Harness.Start(PAGE).TopScene_.Children, s => s is Scene_Fps);
-            Assert.DoesNotContain(Harness.Start(PAGE, false).TopScene_.Children, s => s is Scene_Fps);
+            Assert.Contains(Harness.Start(Harness.PAGE).TopScene_.Children, s => s is Scene_Fps);
+            Assert.DoesNotContain(Harness.Start(Harness.PAGE, false).TopScene_.Children, s => s is Scene_Fps);
         }
 
         [Fact]
         public void LuaErrorIsLoggedAndTheOtherPagesStillShow()
         {
             List<string> errors = new List<string>();
-            Display d = Harness.Start(PAGE + "sps_beginpage()\nsps_puttext(\"y\" +)\nsps_endpage()\n" + PAGE,
+            Display d = Harness.Start(Harness.PAGE + "sps_beginpage()\nsps_puttext(\"y\" +)\nsps_endpage()\n" + Harness.PAGE,
                 true, (level, message) => { if (level == Log.Level.Error) errors.Add(message); });
             Assert.Single(errors);
             Assert.StartsWith("Lua::Error::", errors[0]);

@@ -7,16 +7,14 @@ namespace SPS2.Tests
     [Collection("SDL")]
     public class ShowTests
     {
-        const string PAGE = "sps_beginpage()\nsps_puttext(\"x\")\nsps_endpage()\n";
-
         [Fact]
         public void PresentationLoadsIntoPagesUnitsAndPauseLevels()
         {
-            System.IO.File.WriteAllText(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "inc.lua"), PAGE);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "inc.lua"), Harness.PAGE);
             Display d = Harness.Start(
                 "sps_beginpage(\"one\")\nsps_movecursor(0, 10)\n"
                 + "sps_beginline(\"CENTER\")\nsps_puttext(\"ab\")\nsps_endline()\n"
-                + "sps_pause()\nsps_puttext(\"c\")\nsps_endpage()\n" + PAGE + "sps_include(\"inc.lua\")\n");
+                + "sps_pause()\nsps_puttext(\"c\")\nsps_endpage()\n" + Harness.PAGE + "sps_include(\"inc.lua\")\n");
             Assert.Equal(3, d.presentation.Pages.Count);
             Assert.True(d.SPS.Fonts.ContainsKey("0") && d.SPS.Fonts.ContainsKey("4"));
 
@@ -49,7 +47,7 @@ namespace SPS2.Tests
         {
             Display d = Harness.Start(
                 "sps_beginpage()\nsps_puttext(\"a\")\nsps_pause()\nsps_puttext(\"b\")\nsps_endpage()\n"
-                + PAGE + PAGE);
+                + Harness.PAGE + Harness.PAGE);
             Harness.Key(d, Sdl.SDLK_SPACE);
             Assert.Equal(0, d.pageno);
             Assert.Equal(1, d.Scene.pauselevel);

@@ -80,11 +80,28 @@ namespace SdlDotNet.Graphics
         }
 
         /// <summary>
-        /// A smoothed copy scaled by the given factors, through SDL_gfx.
+        /// A new 32-bit RGBA surface holding this one's pixels, alpha copied, not blended.
+        /// </summary>
+        internal IntPtr CopyRgba()
+        {
+            int w = Width, h = Height;
+            IntPtr rgba = Sdl.SDL_CreateRGBSurface(Sdl.SDL_SWSURFACE, w, h, 32, RMASK, GMASK, BMASK, AMASK);
+            Sdl.SDL_SetAlpha(m_Handle, 0, 255);
+            Sdl.SDL_Rect src = Box.Whole(w, h), dst = Box.Whole(w, h);
+            Sdl.SDL_BlitSurface(m_Handle, ref src, rgba, ref dst);
+            return rgba;
+        }
+
+        /// <summary>
+        /// A smoothed copy scaled by the given factors, through SDL_gfx. An RGBA copy is scaled,
+        /// since SDL_gfx keeps a palette surface a palette one and makes its entry 0 see-through.
         /// </summary>
         public Surface CreateScaledSurface(double zoomX, double zoomY)
         {
-            return new Surface(SdlGfx.zoomSurface(m_Handle, zoomX, zoomY, SdlGfx.SMOOTHING_ON));
+            IntPtr rgba = CopyRgba();
+            Surface scaled = new Surface(SdlGfx.zoomSurface(rgba, zoomX, zoomY, SdlGfx.SMOOTHING_ON));
+            Sdl.SDL_FreeSurface(rgba);
+            return scaled;
         }
     }
 }

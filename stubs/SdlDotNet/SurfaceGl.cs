@@ -3,7 +3,6 @@
 using System;
 using Tao.Sdl;
 using Tao.OpenGl;
-using SdlDotNet.Graphics.Primitives;
 
 namespace SdlDotNet.Graphics
 {
@@ -37,17 +36,12 @@ namespace SdlDotNet.Graphics
         }
 
         /// <summary>
-        /// Copies the surface into a new RGBA surface (alpha copied, not blended) and hands its
-        /// pixels to OpenGL.
+        /// Copies the surface into a new RGBA surface and hands its pixels to OpenGL.
         /// </summary>
         private void Load()
         {
             int w = m_Surface.Width, h = m_Surface.Height;
-            IntPtr rgba = Sdl.SDL_CreateRGBSurface(Sdl.SDL_SWSURFACE, w, h, 32,
-                Surface.RMASK, Surface.GMASK, Surface.BMASK, Surface.AMASK);
-            Sdl.SDL_SetAlpha(m_Surface.Handle, 0, 255);
-            Sdl.SDL_Rect src = Box.Whole(w, h), dst = Box.Whole(w, h);
-            Sdl.SDL_BlitSurface(m_Surface.Handle, ref src, rgba, ref dst);
+            IntPtr rgba = m_Surface.CopyRgba();
             Surface.Header head = new Surface(rgba).Head;
 
             int filter = m_LinearFilter ? Gl.GL_LINEAR : Gl.GL_NEAREST;

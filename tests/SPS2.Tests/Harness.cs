@@ -34,13 +34,15 @@ namespace SPS2.Tests
         }
 
         /// <summary>
-        /// A 24-bit BMP of one colour (0xBBGGRR) in the working folder, for IMG_Load to read.
+        /// A palette BMP of one colour (0xBBGGRR), palette entry 0, in the working folder, for
+        /// IMG_Load to read.
         /// </summary>
         public static void Image(string name, int w, int h, int bgr)
         {
-            IntPtr s = Sdl.SDL_CreateRGBSurface(0, w, h, 24, 0xFF, 0xFF00, 0xFF0000, 0);
+            IntPtr s = Sdl.SDL_CreateRGBSurface(0, w, h, 8, 0, 0, 0, 0);
+            Sdl.SDL_SetColors(s, new[] { new Sdl.SDL_Color((byte)bgr, (byte)(bgr >> 8), (byte)(bgr >> 16)) }, 0, 1);
             Sdl.SDL_Rect r = new Sdl.SDL_Rect(0, 0, (short)w, (short)h);
-            Sdl.SDL_FillRect(s, ref r, bgr);
+            Sdl.SDL_FillRect(s, ref r, 0);
             Sdl.SDL_SaveBMP(s, name);
             Sdl.SDL_FreeSurface(s);
         }

@@ -33,6 +33,8 @@ namespace SPS2.Tests
             Assert.Equal(120, image.Y);
             Assert.Equal(1, image.pauselevel);
             Assert.Equal(140, x.X);
+            d.Scene.pauselevel = 1;
+            Assert.Equal(new byte[] { 0, 255, 0 }, Harness.Pixels(d, 110, 135));
         }
 
         [Fact]

@@ -82,13 +82,13 @@ namespace SdlDotNet.Graphics
         /// <summary>
         /// A new 32-bit RGBA surface holding this one's pixels, alpha copied, not blended.
         /// </summary>
-        internal IntPtr CopyRgba()
+        internal Surface CopyRgba()
         {
             int w = Width, h = Height;
-            IntPtr rgba = Sdl.SDL_CreateRGBSurface(Sdl.SDL_SWSURFACE, w, h, 32, RMASK, GMASK, BMASK, AMASK);
+            Surface rgba = new Surface(w, h);
             Sdl.SDL_SetAlpha(m_Handle, 0, 255);
             Sdl.SDL_Rect src = Box.Whole(w, h), dst = Box.Whole(w, h);
-            Sdl.SDL_BlitSurface(m_Handle, ref src, rgba, ref dst);
+            Sdl.SDL_BlitSurface(m_Handle, ref src, rgba.m_Handle, ref dst);
             return rgba;
         }
 
@@ -98,9 +98,9 @@ namespace SdlDotNet.Graphics
         /// </summary>
         public Surface CreateScaledSurface(double zoomX, double zoomY)
         {
-            IntPtr rgba = CopyRgba();
-            Surface scaled = new Surface(SdlGfx.zoomSurface(rgba, zoomX, zoomY, SdlGfx.SMOOTHING_ON));
-            Sdl.SDL_FreeSurface(rgba);
+            Surface rgba = CopyRgba();
+            Surface scaled = new Surface(SdlGfx.zoomSurface(rgba.m_Handle, zoomX, zoomY, SdlGfx.SMOOTHING_ON));
+            Sdl.SDL_FreeSurface(rgba.m_Handle);
             return scaled;
         }
     }

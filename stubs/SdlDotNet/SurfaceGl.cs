@@ -1,6 +1,5 @@
 // Stand-in for SdlDotNet's SurfaceGl class (SDL.NET, which no package registry serves): only the
 // members that src/ calls, handing the work on to SDL 1.2 and OpenGL through Tao.Sdl and Tao.OpenGl.
-using System;
 using Tao.Sdl;
 using Tao.OpenGl;
 
@@ -41,8 +40,8 @@ namespace SdlDotNet.Graphics
         private void Load()
         {
             int w = m_Surface.Width, h = m_Surface.Height;
-            IntPtr rgba = m_Surface.CopyRgba();
-            Surface.Header head = new Surface(rgba).Head;
+            Surface rgba = m_Surface.CopyRgba();
+            Surface.Header head = rgba.Head;
 
             int filter = m_LinearFilter ? Gl.GL_LINEAR : Gl.GL_NEAREST;
             Gl.glGenTextures(1, out m_Texture);
@@ -55,7 +54,7 @@ namespace SdlDotNet.Graphics
             Gl.glTexImage2D(Gl.GL_TEXTURE_2D, 0, Gl.GL_RGBA, w, h, 0,
                 Gl.GL_RGBA, Gl.GL_UNSIGNED_BYTE, head.pixels);
             Gl.glPixelStorei(Gl.GL_UNPACK_ROW_LENGTH, 0);
-            Sdl.SDL_FreeSurface(rgba);
+            Sdl.SDL_FreeSurface(rgba.Handle);
         }
 
         /// <summary>

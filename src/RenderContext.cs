@@ -135,7 +135,6 @@ namespace SPS2
         {
             cursor.X	= 0;
             cursor.Y	= 0;
-            setting.hmargin = 0;
             pauselevel      = 0;
             lineno	        = 0;
             in_pagerender	= true;

@@ -40,6 +40,10 @@ namespace SPS2.Tests
             Assert.True(rows.Count > 2);
             Assert.All(rows, r => Assert.Equal(80, r.First().X));
             Assert.All(rows, r => Assert.True(r.Last().X + r.Last().Sprite.Width < 800));
+
+            // A margin set outside a page is the default of the pages after it.
+            d = Harness.Start("sps_hmargin(10)\nsps_beginpage()\nsps_beginline(\"LEFT\")\nsps_puttext(\"x\")\nsps_endline()\nsps_endpage()\n");
+            Assert.Equal(80, d.presentation.Pages[0].drawunits[0].X);
         }
 
         [Fact]

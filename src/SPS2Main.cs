@@ -63,9 +63,10 @@ namespace SPS2
                                 d.setting.use_opengl = false;
                                 break;
                             case 'g':
-                                // -g consumes two arguments, so args[i + 1] must exist or indexing
-                                // throws.
+                                // -g consumes two arguments; without the second it shows the usage.
                                 ilength = 2;
+                                if(i + 1 >= args.Length)
+                                    usage(args[0]);
                                 parse_geometry(d, args[i + 1]);
                                 break;
                         }

@@ -32,6 +32,7 @@ namespace SPS2
 					// gives 50.0 fps; the text is re-rendered only once per interval.
 					m_Fps = m_Frames * 1000.0 / timer.TotalMilliseconds;
 					string tx = m_Fps.ToString("0.0") + " fps";
+					if(m_Surface != null) m_Surface.Dispose();
 					m_Surface = new SurfaceGl(Display.SPS.Fonts["4"].Render(tx, System.Drawing.Color.Yellow, true));
 					m_Last = DateTime.Now;
 					m_Frames = 0;

@@ -58,6 +58,15 @@ namespace SdlDotNet.Graphics
         }
 
         /// <summary>
+        /// Deletes the texture and frees the surface.
+        /// </summary>
+        public void Dispose()
+        {
+            if (m_Texture != 0) Gl.glDeleteTextures(1, ref m_Texture);
+            Sdl.SDL_FreeSurface(m_Surface.Handle);
+        }
+
+        /// <summary>
         /// Draws the texture with its top-left corner at x, y of the current matrix (y grows
         /// downward), tinted by the current colour.
         /// </summary>

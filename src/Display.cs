@@ -12,14 +12,14 @@ namespace SPS2
 		public Surface					screen;
 		public Presentation				presentation;
 
-		public List<IScene> Zorder_
+		public List<IScene> Zorder
 		{
 			get
 			{
 				return m_Zorder;
 			}
 		}
-		public IScene TopScene_
+		public IScene TopScene
 		{
 			get
 			{

@@ -32,8 +32,8 @@ namespace SPS2.Tests
         [Fact]
         public void FpsOverlayOnlyWhenShown()
         {
-            Assert.Contains(Harness.Start(Harness.PAGE).TopScene_.Children, s => s is Scene_Fps);
-            Assert.DoesNotContain(Harness.Start(Harness.PAGE, false).TopScene_.Children, s => s is Scene_Fps);
+            Assert.Contains(Harness.Start(Harness.PAGE).TopScene.Children, s => s is Scene_Fps);
+            Assert.DoesNotContain(Harness.Start(Harness.PAGE, false).TopScene.Children, s => s is Scene_Fps);
         }
 
         [Fact]
@@ -50,7 +50,7 @@ namespace SPS2.Tests
             // The broken page named no transition, so it shows at once.
             Harness.Key(d, Sdl.SDLK_RIGHT);
             Assert.Equal(1, d.pageno);
-            Assert.DoesNotContain(d.Zorder_, s => s is Scene_Transition);
+            Assert.DoesNotContain(d.Zorder, s => s is Scene_Transition);
             Harness.Key(d, Sdl.SDLK_RIGHT);
             Assert.Equal(2, d.pageno);
         }

@@ -39,13 +39,13 @@ namespace SPS2.Tests
             for (int i = 1; i <= DRIVERS.Length; i++)
             {
                 Harness.Key(d, Sdl.SDLK_SPACE);
-                Assert.IsType<Scene_Transition>(d.Zorder_[0]);
-                Assert.False(d.TopScene_.Visible);
+                Assert.IsType<Scene_Transition>(d.Zorder[0]);
+                Assert.False(d.TopScene.Visible);
                 Thread.Sleep(300);
                 Harness.Pixels(d, 0, 0);
                 Harness.Key(d, Sdl.SDLK_a);
-                Assert.DoesNotContain(d.Zorder_, s => s is Scene_Transition);
-                Assert.True(d.TopScene_.Visible);
+                Assert.DoesNotContain(d.Zorder, s => s is Scene_Transition);
+                Assert.True(d.TopScene.Visible);
                 Assert.Equal(i % DRIVERS.Length, d.pageno);
             }
         }
@@ -55,7 +55,7 @@ namespace SPS2.Tests
         {
             Display d = Harness.Start(Pages("Fade", "Fade", "Fade"));
             Harness.Key(d, Sdl.SDLK_p);
-            Assert.IsType<Scene_PageSelector>(d.Zorder_[0]);
+            Assert.IsType<Scene_PageSelector>(d.Zorder[0]);
             // Each move plays an animation in front, which the next key ends.
             foreach (int key in new[] { Sdl.SDLK_LEFT, Sdl.SDLK_LEFT, Sdl.SDLK_RIGHT, Sdl.SDLK_RETURN })
             {
@@ -64,8 +64,8 @@ namespace SPS2.Tests
             }
             d.Process();
             Assert.Equal(2, d.pageno);
-            Assert.DoesNotContain(d.Zorder_, s => s is Scene_PageSelector);
-            Assert.True(d.TopScene_.Visible);
+            Assert.DoesNotContain(d.Zorder, s => s is Scene_PageSelector);
+            Assert.True(d.TopScene.Visible);
         }
 
         [Fact]

@@ -58,9 +58,9 @@ namespace SPS2.Tests
 
             Harness.Key(d, Sdl.SDLK_RIGHT);
             Assert.Equal(1, d.pageno);
-            Assert.IsType<Scene_Transition>(d.Zorder_[0]);
+            Assert.IsType<Scene_Transition>(d.Zorder[0]);
             Harness.Key(d, Sdl.SDLK_a);
-            Assert.DoesNotContain(d.Zorder_, s => s is Scene_Transition);
+            Assert.DoesNotContain(d.Zorder, s => s is Scene_Transition);
 
             Harness.Key(d, Sdl.SDLK_BACKSPACE);
             Assert.Equal(0, d.pageno);

@@ -278,7 +278,7 @@ namespace SPS2
         public void FontStyle(string idx, string style)
         {
 	        SdlDotNet.Graphics.Font font = m_Sps.Fonts[idx];
-	        font.Style      = TTF_Stye_Parse(style);
+	        font.Style      = TTF_Style_Parse(style);
         }
         public void Flip_Function(string name)
         {
@@ -296,7 +296,7 @@ namespace SPS2
         /// Letters b, i and u anywhere in the string, case-insensitive, add bold, italic and
         /// underline; any other text gives normal style.
         /// </summary>
-        private static Styles TTF_Stye_Parse(string style)
+        private static Styles TTF_Style_Parse(string style)
         {
             string s            = style.ToLower();
             Styles flg = Styles.Normal;

@@ -66,7 +66,7 @@ namespace SPS2
             setting.forecolor   = Color.White;
             this.path           = path;
             this.presentation   = new Presentation();
-            presentation.ReadFile(this, "system.lua");
+            presentation.ReadFile(this, SPS2.SYSTEM_CONFIG_PATH);
             presentation.ReadFile(this, path);
             if(parse)
             {

@@ -151,18 +151,16 @@ namespace SPS2
 	 		if(scene.Enabled) scene.Process();
 			foreach(IScene child in scene.Children)
 			{
-				scene = child;
-				Process(scene);
-				if(scene.Disposed)
+				Process(child);
+				if(child.Disposed)
 				{
-					disposelist.Add(scene);
+					disposelist.Add(child);
 				}
 			}
 			if(disposelist.Count == 0) return;
 			foreach(IScene disposed in disposelist)
 			{
-				scene = disposed;
-				RemoveScene(scene);
+				RemoveScene(disposed);
 			}
 		}
 		public void Draw()

@@ -274,33 +274,33 @@ namespace SPS2
 		// int: get if exists: else set default
 		private static int GetInt(IntPtr L, int idx, int defaultvalue)
 		{
-			int _default = defaultvalue;
+			int value = defaultvalue;
 			// An index past the top of the stack means the argument was omitted, so the default is
 			// kept. Values of the wrong type are converted by Lua as they are.
 			if ( !(Lua.lua_gettop(L) < idx) ) {
-				_default = Lua.lua_tointeger(L, idx);
+				value = Lua.lua_tointeger(L, idx);
 			}
-			return _default;
+			return value;
 		}
 
 		// double: get if exists: else set default
 		private static double GetDouble(IntPtr L, int idx, double defaultvalue)
 		{
-			double _default = defaultvalue;
+			double value = defaultvalue;
 			if ( !(Lua.lua_gettop(L) < idx) ) {
-				_default = Lua.lua_tonumber(L, idx);
+				value = Lua.lua_tonumber(L, idx);
 			}
-			return _default;
+			return value;
 		}
 
 		// string: get if exists: else set default 
 		private static string GetString(IntPtr L, int idx, string defaultvalue)
 		{
-			string _default = defaultvalue;
+			string value = defaultvalue;
 			if ( !(Lua.lua_gettop(L) < idx) ) {
-				_default = lua_tostring_utf8(L, idx);
+				value = lua_tostring_utf8(L, idx);
 			}
-			return _default;
+			return value;
 		}
 		
 		/// <summary>
@@ -316,8 +316,7 @@ namespace SPS2
 				for (int j=0; j<len; j++) {
 					buf[j] = System.Runtime.InteropServices.Marshal.ReadByte(bytes, j);
 				}
-				string str = encoding.GetString(buf);
-				return str;				
+				return encoding.GetString(buf);
 			}
 			else
 				return null;

@@ -15,19 +15,19 @@ namespace SPS2
         /// Slides a side page in over the transition: alpha goes 0 to 0.6, rotation 160 to 0
         /// degrees, and the offset shrinks from half the height to 0.
         /// </summary>
-        private static void PageIn(Transition t, Page p, long Elapsed_ms, int direction)
+        private static void PageIn(Transition t, Page p, int direction)
         {
-            float q = t.ScaleFactor(0f, 0.6f);
-            float r = t.ScaleFactor(160, 0);
-            float s = t.ScaleFactor(t.Display.Height / 2, 0);
+            float alpha = t.ScaleFactor(0f, 0.6f);
+            float angle = t.ScaleFactor(160, 0);
+            float offset = t.ScaleFactor(t.Display.Height / 2, 0);
 
             Gl.glPushMatrix();
             // Final position is a quarter of the width toward the given side and a quarter of the
             // height down, matching the resting layout in Draw.
-            Gl.glTranslatef(direction * t.Display.Width / 4f + s * direction, t.Display.Height / 4f - s * direction, 0);
+            Gl.glTranslatef(direction * t.Display.Width / 4f + offset * direction, t.Display.Height / 4f - offset * direction, 0);
             Gl.glScalef(0.4f, 0.4f, 1);
-            Gl.glRotatef(r, 0, 0, 1);
-            Gl.glColor4f(1f, 1f, 1f, q);
+            Gl.glRotatef(angle, 0, 0, 1);
+            Gl.glColor4f(1f, 1f, 1f, alpha);
             p.Draw(t.Display, 0);
             Gl.glPopMatrix();
         }
@@ -36,17 +36,17 @@ namespace SPS2
         /// Exact reverse of PageIn over the same duration, moving the page off from its resting
         /// slot.
         /// </summary>
-        private static void PageOut(Transition t, Page p, long Elapsed_ms, int direction)
+        private static void PageOut(Transition t, Page p, int direction)
         {
-            float q = t.ScaleFactor(0.6f, 0f);
-            float r = t.ScaleFactor(0, 160);
-            float s = t.ScaleFactor(0, t.Display.Height / 2);
+            float alpha = t.ScaleFactor(0.6f, 0f);
+            float angle = t.ScaleFactor(0, 160);
+            float offset = t.ScaleFactor(0, t.Display.Height / 2);
 
             Gl.glPushMatrix();
-            Gl.glTranslatef(direction * t.Display.Width / 4f + s * direction, t.Display.Height / 4f - s * direction, 0);
+            Gl.glTranslatef(direction * t.Display.Width / 4f + offset * direction, t.Display.Height / 4f - offset * direction, 0);
             Gl.glScalef(0.4f, 0.4f, 1);
-            Gl.glRotatef(r, 0, 0, 1);
-            Gl.glColor4f(1f, 1f, 1f, q);
+            Gl.glRotatef(angle, 0, 0, 1);
+            Gl.glColor4f(1f, 1f, 1f, alpha);
             p.Draw(t.Display, 0);
             Gl.glPopMatrix();
         }
@@ -175,20 +175,13 @@ namespace SPS2
             }
             override public void Draw()
             {
-                int pageno = m_Pageno;
-                long Elapsed_ms = this.Elapsed_ms;
+                PageIn(this, this.Display.presentation.PrevPage(m_Pageno), -1);
+                PageIn(this, this.Display.presentation.NextPage(m_Pageno), 1);
 
-                float m = this.ScaleFactor(0, 0.6f);
-                float n = this.ScaleFactor(160, 0);
-                float o = this.ScaleFactor(this.Display.Height / 2, 0);
-
-                PageIn(this, this.Display.presentation.PrevPage(pageno), Elapsed_ms, -1);
-                PageIn(this, this.Display.presentation.NextPage(pageno), Elapsed_ms, 1);
-
-                // u goes 1 to 0.6, e.g. 0.8 at 200 ms.
-                float u = this.ScaleFactor(1f, 0.6f);
-                Gl.glScalef(u, u, 1);
-                Page p = this.Display.presentation.Pages[pageno];
+                // scale goes 1 to 0.6, e.g. 0.8 at 200 ms.
+                float scale = this.ScaleFactor(1f, 0.6f);
+                Gl.glScalef(scale, scale, 1);
+                Page p = this.Display.presentation.Pages[m_Pageno];
                 Gl.glColor4f(1f, 1f, 1f, 1f);
                 p.Draw(this.Display, 0);
             }
@@ -213,19 +206,12 @@ namespace SPS2
             }
             override public void Draw()
             {
-                int pageno = m_Pageno;
-                long Elapsed_ms = this.Elapsed_ms;
+                PageOut(this, this.Display.presentation.PrevPage(m_Pageno), -1);
+                PageOut(this, this.Display.presentation.NextPage(m_Pageno), 1);
 
-                float m = this.ScaleFactor(0.6f, 0);
-                float n = this.ScaleFactor(0, 160);
-                float o = this.ScaleFactor(0, this.Display.Height / 2f);
-
-                PageOut(this, this.Display.presentation.PrevPage(pageno), Elapsed_ms, -1);
-                PageOut(this, this.Display.presentation.NextPage(pageno), Elapsed_ms, 1);
-
-                float u = this.ScaleFactor(0.6f, 1f);
-                Gl.glScalef(u, u, 1);
-                Page p = this.Display.presentation.Pages[pageno];
+                float scale = this.ScaleFactor(0.6f, 1f);
+                Gl.glScalef(scale, scale, 1);
+                Page p = this.Display.presentation.Pages[m_Pageno];
                 Gl.glColor4f(1f, 1f, 1f, 1f);
                 p.Draw(this.Display, 0);
             }
@@ -258,51 +244,44 @@ namespace SPS2
             /// </summary>
             override public void Draw()
             {
-                int pageno = m_Pageno;
-                long Elapsed_ms = this.Elapsed_ms;
+                float newalpha = this.ScaleFactor(0.6f, 1f);
+                float oldalpha = this.ScaleFactor(1f, 0.6f);
 
-                float d = this.ScaleFactor(160, 0);
-                float e = this.ScaleFactor(0, 0.6f);
-                float f = this.ScaleFactor(0.6f, 1f);
+                float dx = this.ScaleFactor(0, Display.Width / 4f);
+                float dy = this.ScaleFactor(0, Display.Height / 4f);
 
-                float g = this.ScaleFactor(0.6f, 0);
-                float h = this.ScaleFactor(1f, 0.6f);
+                float newscale = this.ScaleFactor(0.4f, 0.6f);
+                float oldscale = this.ScaleFactor(0.6f, 0.4f);
 
-                float m = this.ScaleFactor(0, Display.Width / 4f);
-                float n = this.ScaleFactor(0, Display.Height / 4f);
-
-                float o = this.ScaleFactor(0.4f, 0.6f);
-                float s = this.ScaleFactor(0.6f, 0.4f);
-
-                Page q = this.Display.presentation.NextPage(pageno);
-                if (m_Direction == 1) q = this.Display.presentation.PrevPage(pageno);
+                Page newcentre = this.Display.presentation.NextPage(m_Pageno);
+                if (m_Direction == 1) newcentre = this.Display.presentation.PrevPage(m_Pageno);
 
                 Gl.glPushMatrix();
-                Gl.glTranslatef(-m_Direction * Display.Width / 4f + m * m_Direction, Display.Height / 4f - n, 0);
-                Gl.glScalef(o, o, 1);
-                Gl.glColor4f(1f, 1f, 1f, f);
-                q.Draw(this.Display, 0);
+                Gl.glTranslatef(-m_Direction * Display.Width / 4f + dx * m_Direction, Display.Height / 4f - dy, 0);
+                Gl.glScalef(newscale, newscale, 1);
+                Gl.glColor4f(1f, 1f, 1f, newalpha);
+                newcentre.Draw(this.Display, 0);
                 Gl.glPopMatrix();
 
                 Gl.glPushMatrix();
-                Gl.glTranslatef(m * m_Direction, n, 0);
-                Gl.glScalef(s, s, 1);
-                Page r = this.Display.presentation.Pages[pageno];
-                Gl.glColor4f(1f, 1f, 1f, h);
-                r.Draw(this.Display, 0);
+                Gl.glTranslatef(dx * m_Direction, dy, 0);
+                Gl.glScalef(oldscale, oldscale, 1);
+                Page oldcentre = this.Display.presentation.Pages[m_Pageno];
+                Gl.glColor4f(1f, 1f, 1f, oldalpha);
+                oldcentre.Draw(this.Display, 0);
                 Gl.glPopMatrix();
 
                 // For direction -1 the pages two steps along come in from the right; for direction
                 // 1 the mirror pages are used.
-                Page pagenm = this.Display.presentation.PrevPage(pageno);
-                Page pagenp = this.Display.presentation.NextPage(this.Display.presentation.NextPageNo(pageno));
+                Page oldside = this.Display.presentation.PrevPage(m_Pageno);
+                Page newside = this.Display.presentation.NextPage(this.Display.presentation.NextPageNo(m_Pageno));
                 if (m_Direction == 1)
                 {
-                    pagenm = this.Display.presentation.NextPage(pageno);
-                    pagenp = this.Display.presentation.PrevPage(this.Display.presentation.PrevPageNo(pageno));
+                    oldside = this.Display.presentation.NextPage(m_Pageno);
+                    newside = this.Display.presentation.PrevPage(this.Display.presentation.PrevPageNo(m_Pageno));
                 }
-                PageOut(this, pagenm, Elapsed_ms, m_Direction);
-                PageIn(this, pagenp, Elapsed_ms, -m_Direction);
+                PageOut(this, oldside, m_Direction);
+                PageIn(this, newside, -m_Direction);
             }
         }
     }

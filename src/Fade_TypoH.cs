@@ -27,9 +27,8 @@ namespace SPS2
 		public override void Draw()
 		{
 			{
-				// Grows from 0 to the full width, pushing the old page's lines off screen. The
-				// long cast keeps the multiply from being done in int.
-				int slide = (int)((long)this.Width * ScaleFactor(0.0f, 1.0f));
+				// Grows from 0 to the full width, pushing the old page's lines off screen.
+				int slide = (int)(this.Width * ScaleFactor(0.0f, 1.0f));
 
 				// 展開前
 				Parameter.Scene_before.Draw(this.Display,
@@ -52,7 +51,7 @@ namespace SPS2
 			{
 				// Shrinks from the full width to 0, so new lines arrive from off screen and settle
 				// at their place.
-				int slide = (int)((long)this.Width * ScaleFactor(1.0f, 0.0f));
+				int slide = (int)(this.Width * ScaleFactor(1.0f, 0.0f));
 
 				// 展開後
 				Parameter.Scene_after.Draw(this.Display,

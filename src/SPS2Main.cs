@@ -21,8 +21,6 @@ namespace SPS2
             if(mch.Length >= 1){
                 d.Width = int.Parse(mch.Groups[1].Value);
                 d.Height = int.Parse(mch.Groups[2].Value);
-            }else{
-                return;
             }
         }
 

@@ -49,10 +49,5 @@ namespace SPS2
             m_Flip.Process();
             if (m_Flip.Done) Dispose();
         }
-
-        public override void Dispose()
-        {
-            base.Dispose();
-        }
     }
 }

@@ -36,13 +36,13 @@ namespace SPS2
             set;
         }
 
+        void Focus();
+
+		// 子オブジェクト群
         /// <summary>
         /// Both Children and Parent are exposed, so a tree implementation needs to keep the two in
         /// agreement.
         /// </summary>
-        void Focus();
-
-		// 子オブジェクト群
         List<IScene> Children { get; }
         // 親オブジェクト
         IScene Parent { get; set; }

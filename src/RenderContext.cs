@@ -11,7 +11,7 @@ namespace SPS2
     public class RenderContext
     {
         Presentation            presentation;
-        public nint             lua;
+        public IntPtr           lua;
         public int              pauselevel;
         public int              lineno;
         public int              pageno;
@@ -44,7 +44,7 @@ namespace SPS2
         /// system.lua is read before the presentation file, so the presentation can override its
         /// definitions; parsing only runs when asked.
         /// </summary>
-        public RenderContext(SPS2 sps, nint L, string path, bool parse)
+        public RenderContext(SPS2 sps, IntPtr L, string path, bool parse)
         {
             this.m_Sps          = sps;
             this.lua            = L;
